@@ -276,7 +276,7 @@ namespace LycansMods.Shared
 }
 namespace LycansMod.CanMoveWhileGiant
 {
-    [BepInPlugin("lycans.canmove-giant", "Lycans Can Move While Giant", "1.0.1")]
+    [BepInPlugin(Guid, Name, Version)]
     public class Plugin : BaseUnityPlugin
     {
         public const string Guid = "lycans.canmove-giant";
